@@ -4,14 +4,17 @@ namespace WelraTor.NumberDrum
 {
     public class BusinessLogic
     {
+        // One generator for all calls: generators made in quick succession would share a
+        // clock seed and give the same values.
+        static Random random = new Random();
+
         /// <summary>
         /// Returns one of the operator symbols that the page compares against. Multiplication is
         /// "x", not "*".
         /// </summary>
         internal string GenerateRandomOperator()
         {
-            Random random = new Random();
-            int number = random.Next(1, 4);
+            int number = random.Next(1, 5);
 
             switch (number.ToString())
             {
@@ -33,7 +36,6 @@ namespace WelraTor.NumberDrum
         /// </summary>
         internal int GenerateRandomValue()
         {
-            Random random = new Random();
             int number = random.Next(1, 999);
             return number;
         }

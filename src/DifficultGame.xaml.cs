@@ -241,6 +241,10 @@ namespace WelraTor.NumberDrum
                 finalAnswer = randomList[4] / randomList[5];
             }
 
+            // A bracket that came out as zero cannot be divided by, so the attempt is rejected.
+            if ((operator2.Text == "/" && postPreliminaryAnswer == 0) || (operator4.Text == "/" && finalAnswer == 0))
+                return false;
+
             if (operator2.Text == "+")
             {
                 answer = prePreliminaryAnswer + postPreliminaryAnswer;
@@ -508,8 +512,8 @@ namespace WelraTor.NumberDrum
             catch
             {
 
-                // bSolvedIt stays set here, so the clock remains stopped after a failed
-                // calculation.
+                // The game goes on, so the clock runs again.
+                bSolvedIt = false;
                 message.Text = ("We could not calculate the NumberDrum total.");
             }
         }

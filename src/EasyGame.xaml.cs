@@ -267,8 +267,8 @@ namespace WelraTor.NumberDrum
 
         private void solvedIt_Click(object sender, RoutedEventArgs e)
         {
-            // The flag is set before the check, so the timer display stops even when the answer is
-            // wrong or cannot be parsed.
+            // The flag is set before the check, so the timer display stops on a right or a wrong
+            // answer. When the answer cannot be parsed, the catch below starts it again.
             this.bSolvedIt = true;
 
             try
@@ -343,7 +343,8 @@ namespace WelraTor.NumberDrum
             catch
             {
                 // This catches "TBC" or other unparsable selections and a zero divisor from the
-                // player's placement. bSolvedIt is already true, so the time display stays frozen.
+                // player's placement. The game goes on, so the time display runs again.
+                this.bSolvedIt = false;
                 this.message.Text = "We could not calculate the NumberDrum total.";
             }
         }

@@ -428,8 +428,8 @@ namespace WelraTor.NumberDrum
 
         private void solvedIt_Click(object sender, RoutedEventArgs e)
         {
-            // This is set before the answer is checked, so the clock stops on a correct answer, a
-            // wrong answer, or an exception alike.
+            // This is set before the answer is checked, so the clock stops on a correct or a wrong
+            // answer. On an exception the catch below starts it again.
             bSolvedIt = true;
 
             // Calculate the total. 
@@ -548,8 +548,8 @@ namespace WelraTor.NumberDrum
             catch
             {
                 // Reached when a slot is still on "TBC" or when the player's arrangement divides
-                // by zero. Controls stay enabled, but bSolvedIt is already true, so the clock
-                // stays stopped.
+                // by zero. Controls stay enabled and the clock runs again.
+                bSolvedIt = false;
                 message.Text = "We could not calculate the NumberDrum total.";
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Phone.Controls;
 using Xunit;
@@ -28,9 +29,12 @@ namespace WelraTor.NumberDrum.Tests
         public void EveryDrawFillsThePickersAndKeepsTheTargetRules(string page, int count, int cap, string level)
         {
             var phone = new Phone();
+            var operators = new HashSet<string>();
             for (int draw = 0; draw < 20; draw++)
             {
                 phone.Go(page);
+                for (int i = 1; i < count; i++)
+                    operators.Add(phone.Text("operator" + i));
                 var numbers = Enumerable.Range(1, count).Select(i => int.Parse(phone.Text("textSegment" + i))).OrderBy(n => n).Select(n => n.ToString());
                 foreach (ListPicker picker in Pickers(phone, count))
                 {
@@ -40,6 +44,7 @@ namespace WelraTor.NumberDrum.Tests
                 Assert.InRange(int.Parse(phone.Text("textTotalNumber")), 1, cap);
                 Assert.False(phone.Text("operator1") == phone.Text("operator2") && phone.Text("operator1") == phone.Text("operator3"));
             }
+            Assert.Equal(new[] { "+", "-", "/", "x" }, operators.OrderBy(o => o, StringComparer.Ordinal));
         }
 
         [Theory, MemberData(nameof(Pages))]
@@ -84,14 +89,33 @@ namespace WelraTor.NumberDrum.Tests
             return total;
         }
 
+        // Whether every picker on this number gives a sum, and one that misses the target.
+        static bool Misses(Phone phone, string number, int count)
+        {
+            try
+            {
+                return Total(phone, Enumerable.Repeat(int.Parse(number), count).ToArray()) != int.Parse(phone.Text("textTotalNumber"));
+            }
+            catch (DivideByZeroException)
+            {
+                return false;
+            }
+        }
+
         [Theory, MemberData(nameof(Pages))]
         public void AWrongPlacementShowsItsTotalAndLocksTheGame(string page, int count, int cap, string level)
         {
             var phone = new Phone();
-            phone.Go(page);
-            ListPicker[] pickers = Pickers(phone, count);
+            ListPicker[] pickers;
+            string number;
             // Every picker on one number whose sum misses the target.
-            string number = pickers[0].Items.Skip(1).Cast<string>().First(n => Total(phone, Enumerable.Repeat(int.Parse(n), count).ToArray()) != int.Parse(phone.Text("textTotalNumber")));
+            do
+            {
+                phone.Go(page);
+                pickers = Pickers(phone, count);
+                number = pickers[0].Items.Skip(1).Cast<string>().FirstOrDefault(n => Misses(phone, n, count));
+            }
+            while (number == null);
             foreach (ListPicker picker in pickers)
                 picker.SelectedItem = number;
 
@@ -118,6 +142,11 @@ namespace WelraTor.NumberDrum.Tests
             Assert.True(phone.Find<System.Windows.Controls.Button>("hint").IsEnabled);
             Assert.True(phone.Find<System.Windows.Controls.Button>("solvedIt").IsEnabled);
             Assert.All(pickers, picker => Assert.True(picker.IsEnabled));
+
+            // The game goes on, and so does its clock.
+            phone.Tap("Hint");
+            phone.Tick();
+            Assert.StartsWith("Time played: 0 hours, 5 minutes, ", phone.Text("textBoxTimePlayed"));
         }
     }
 }
