@@ -20,12 +20,12 @@ namespace WelraTor.NumberDrum
             // Set the data context of the page to the view model
             DataContext = App.ViewModel;
             this.Loaded += new RoutedEventHandler(MainPage_Loaded);
-            WebClient webClient4 = new WebClient();
-            webClient4.DownloadStringCompleted += new DownloadStringCompletedEventHandler(numberDrumPreLeaderBoardResults_DownloadStringCompleted);
-            webClient4.DownloadStringAsync(new Uri(_liveServerURL + "NumberDrumLeaderBoardData.aspx"));
-            WebClient webClient6 = new WebClient();
-            webClient6.DownloadStringCompleted += new DownloadStringCompletedEventHandler(numberDrumLeaderBoardResults_DownloadStringCompleted);
-            webClient6.DownloadStringAsync(new Uri(_liveServerURL + "NumberDrumLeaderBoardData.xml"));
+            WebClient preLeaderBoardWebClient = new WebClient();
+            preLeaderBoardWebClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(numberDrumPreLeaderBoardResults_DownloadStringCompleted);
+            preLeaderBoardWebClient.DownloadStringAsync(new Uri(_liveServerURL + "NumberDrumLeaderBoardData.aspx"));
+            WebClient leaderBoardWebClient = new WebClient();
+            leaderBoardWebClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(numberDrumLeaderBoardResults_DownloadStringCompleted);
+            leaderBoardWebClient.DownloadStringAsync(new Uri(_liveServerURL + "NumberDrumLeaderBoardData.xml"));
 
         }
         #region "Leader Board Results"
@@ -135,7 +135,6 @@ namespace WelraTor.NumberDrum
             {
                 // Attribute returns null when the attribute is absent, so an element without ID
                 // throws here, and the caller's empty catch then drops the whole board.
-                var idValue = element.Attribute("ID").ToString();
                 if (element.Attribute("ID").Value == id)
                 {
                     // The trailing space keeps a gap between the Auto-sized grid columns; the
