@@ -185,7 +185,7 @@ namespace WelraTor.NumberDrum
             // Then calculate the value!
             int prePreliminaryAnswer = 0;
             int postPreliminaryAnswer = 0;
-            int finalAnswer = 0;
+            int lastPreliminaryAnswer = 0;
             int answer = 0;
 
             // In calculating we have to take into account that we have to do some order calculations first!
@@ -226,23 +226,23 @@ namespace WelraTor.NumberDrum
 
             if (operator5.Text == "+")
             {
-                finalAnswer = randomList[4] + randomList[5];
+                lastPreliminaryAnswer = randomList[4] + randomList[5];
             }
             else if (operator5.Text == "-")
             {
-                finalAnswer = randomList[4] - randomList[5];
+                lastPreliminaryAnswer = randomList[4] - randomList[5];
             }
             else if (operator5.Text == "x")
             {
-                finalAnswer = randomList[4] * randomList[5];
+                lastPreliminaryAnswer = randomList[4] * randomList[5];
             }
             else if (operator5.Text == "/")
             {
-                finalAnswer = randomList[4] / randomList[5];
+                lastPreliminaryAnswer = randomList[4] / randomList[5];
             }
 
             // A bracket that came out as zero cannot be divided by, so the attempt is rejected.
-            if ((operator2.Text == "/" && postPreliminaryAnswer == 0) || (operator4.Text == "/" && finalAnswer == 0))
+            if ((operator2.Text == "/" && postPreliminaryAnswer == 0) || (operator4.Text == "/" && lastPreliminaryAnswer == 0))
                 return false;
 
             if (operator2.Text == "+")
@@ -264,19 +264,19 @@ namespace WelraTor.NumberDrum
 
             if (operator4.Text == "+")
             {
-                answer = answer + finalAnswer;
+                answer = answer + lastPreliminaryAnswer;
             }
             else if (operator4.Text == "-")
             {
-                answer = answer - finalAnswer;
+                answer = answer - lastPreliminaryAnswer;
             }
             else if (operator4.Text == "x")
             {
-                answer = answer * finalAnswer;
+                answer = answer * lastPreliminaryAnswer;
             }
             else if (operator4.Text == "/")
             {
-                answer = answer / finalAnswer;
+                answer = answer / lastPreliminaryAnswer;
             }
 
             // The target is displayed even when this attempt is rejected. The next attempt
